@@ -1,0 +1,16 @@
+using GALNOREL.ModelViewModels;
+
+namespace GALNOREL.Interfaces
+{
+    /// <summary>
+    /// Both show methods return nothing. Rewarded state is read through the properties instead.
+    /// </summary>
+    public interface IAdsService
+    {
+        RewardedVideoViewModel RewardedVideoViewModel { get; set; }
+        bool RewardedVideoToken { get; set; }
+
+        void ShowAdd();
+        void ShowRewarded();
+    }
+}

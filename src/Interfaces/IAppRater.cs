@@ -1,0 +1,10 @@
+namespace GALNOREL.Interfaces
+{
+    public interface IAppRater
+    {
+        /// <summary>
+        /// Returns nothing, so the outcome of the rating request is not reported.
+        /// </summary>
+        void RateApp(string id);
+    }
+}

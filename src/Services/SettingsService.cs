@@ -1,0 +1,126 @@
+using System;
+using System.Net.Http;
+using System.Xml.Serialization;
+using System.Threading.Tasks;
+using GALNOREL.ModelViewModels;
+using Xamarin.Forms;
+using System.ComponentModel;
+using GALNOREL.Interfaces;
+using PCLStorage;
+using System.Runtime.CompilerServices;
+
+namespace GALNOREL.Services
+{
+    public class SettingsService : ISettingsService
+    {
+        private readonly XmlSerializer _xmlSerializer;
+        private readonly IFolder _rootFolder;
+        private SettingsViewModel _settingsViewModel;
+
+        public SettingsService()
+        {
+            _xmlSerializer = new XmlSerializer(typeof(SettingsViewModel));
+
+            _rootFolder = FileSystem.Current.LocalStorage;
+        }
+
+        public SettingsViewModel SettingsViewModel
+        {
+            get
+            {
+                if (_settingsViewModel == null)
+                {
+                    GetSettingsViewModelAsync();
+                }
+
+                return _settingsViewModel;
+            }
+
+            set
+            {
+                SetSettingsViewModelAsync();
+            }
+        }
+
+        private void GetSettingsViewModelAsync()
+        {
+            var getSettingsViewModelTask = new Task(async () =>
+            {
+                Task awaitTask = null;
+
+                if (await _rootFolder.CheckExistsAsync(ConfigurationManager.AppSettings.SettingsServiceFile) == ExistenceCheckResult.FileExists)
+                {
+                    var file = await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.SettingsServiceFile);
+                    var fileContent = await file.ReadAllTextAsync();
+
+                    using (System.IO.Stream fileStream = await file.OpenAsync(FileAccess.Read))
+                    {
+                        try
+                        {
+                            var viewModelObject = _xmlSerializer.Deserialize(fileStream);
+
+                            if (viewModelObject as SettingsViewModel != null)
+                            {
+                                _settingsViewModel = viewModelObject as SettingsViewModel;
+                            }
+                            else
+                            {
+                                awaitTask = CreateSettingsViewModel();
+                                await awaitTask;
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            awaitTask = CreateSettingsViewModel();
+                            await awaitTask;
+                        }
+                    }
+                }
+                else
+                {
+                    awaitTask = CreateSettingsViewModel();
+                    await awaitTask;
+                }
+
+                if (_settingsViewModel != null)
+                {
+                    _settingsViewModel.PropertyChanged += _settingsViewModel_PropertyChanged;
+                }
+            });
+
+            getSettingsViewModelTask.Start();
+            getSettingsViewModelTask.Wait();
+        }
+
+        private void _settingsViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            SetSettingsViewModelAsync();
+        }
+
+        private async Task CreateSettingsViewModel()
+        {
+            var useDefaultVideoPlayer = true;
+
+            if (Device.RuntimePlatform == Device.Android)
+            {
+                useDefaultVideoPlayer = !DependencyService.Get<IExternalVideosService>().IsVCLInstalled();
+            }
+
+            _settingsViewModel = new SettingsViewModel() { UseDefaultVideoPlayer = useDefaultVideoPlayer };
+
+            await _rootFolder.CreateFileAsync(ConfigurationManager.AppSettings.SettingsServiceFile, CreationCollisionOption.ReplaceExisting);
+            await SetSettingsViewModelAsync();
+        }
+
+        private async Task SetSettingsViewModelAsync()
+        {
+            var file = await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.SettingsServiceFile);
+
+            using (System.IO.Stream fileStream = await file.OpenAsync(FileAccess.ReadAndWrite))
+            {
+                fileStream.SetLength(0);
+                _xmlSerializer.Serialize(fileStream, _settingsViewModel);
+            }
+        }
+    }
+}
