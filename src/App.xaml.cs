@@ -1,5 +1,4 @@
 using GALNOREL.Services;
-using GALNOREL.Helpers;
 using GALNOREL.Interfaces;
 using GALNOREL.Resources;
 using GALNOREL.Views;
@@ -8,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Navigation;
 using Prism.Unity;
+using Unity;
 
 namespace GALNOREL
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using GALNOREL.ModelViewModels;
-using GALNOREL.RestClient.Common.Enums;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

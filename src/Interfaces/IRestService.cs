@@ -1,4 +1,3 @@
-using GALNOREL.RestClient.Common.Enums;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;

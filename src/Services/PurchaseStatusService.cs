@@ -49,9 +49,9 @@ namespace GALNOREL.Services
 
         private void GetPurchaseStatusViewModelAsync()
         {
-            // The async lambda becomes an async void action, so Wait only waits until the first
-            // await yields, not for the load to finish; the getter can still return null.
-            Task task = new Task(async () =>
+            // Task.Run takes the async lambda as a Func<Task>, so Wait lasts until the file is
+            // read or created.
+            Task task = Task.Run(async () =>
             {
                 if (await _rootFolder.CheckExistsAsync(ConfigurationManager.AppSettings.PurchaseStatusServiceFile) == ExistenceCheckResult.FileExists)
                 {
@@ -76,7 +76,6 @@ namespace GALNOREL.Services
                     await CreatePurchaseStatusViewModel();
                 }
             });
-            task.Start();
             task.Wait();
         }
 

@@ -44,7 +44,7 @@ namespace GALNOREL.Services
 
         private void GetSettingsViewModelAsync()
         {
-            var getSettingsViewModelTask = new Task(async () =>
+            var getSettingsViewModelTask = Task.Run(async () =>
             {
                 Task awaitTask = null;
 
@@ -88,7 +88,6 @@ namespace GALNOREL.Services
                 }
             });
 
-            getSettingsViewModelTask.Start();
             getSettingsViewModelTask.Wait();
         }
 

@@ -21,7 +21,6 @@ using GALNOREL.Controls;
 using GALNOREL.Enums;
 using GALNOREL.Events;
 using GALNOREL.Extensions;
-using GALNOREL.Helpers;
 using GALNOREL.Interfaces;
 using GALNOREL.ModelViewModels;
 using GALNOREL.Models;

@@ -1,10 +1,7 @@
-using Prism.Common;
 using Prism.Events;
 using Prism.Navigation;
-using GALNOREL.Helpers;
 using GALNOREL.Interfaces;
 using GALNOREL.ModelViewModels;
-using GALNOREL.Services.Implementation;
 
 namespace GALNOREL.ViewModels
 {

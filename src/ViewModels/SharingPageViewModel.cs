@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Prism.Commands;
 using Prism.Navigation;
-using GALNOREL.Constants;
 using GALNOREL.Enums;
 using GALNOREL.ModelViewModels;
 using GALNOREL.Interfaces;

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GALNOREL.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SettingsPage : ContentPage
+    {
+        public SettingsPage()
+        {
+            // Loads the XAML; Prism's AutowireViewModel sets the BindingContext during this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for PCLStorage's text helpers on IFile.
+using System.IO;
+using System.Threading.Tasks;
+
+namespace PCLStorage
+{
+    public static class FileExtensions
+    {
+        /// <summary>
+        /// The whole file as text (UTF-8 unless it starts with another byte order mark).
+        /// </summary>
+        public static async Task<string> ReadAllTextAsync(this IFile file)
+        {
+            using (var stream = await file.OpenAsync(FileAccess.Read))
+            using (var reader = new StreamReader(stream))
+            {
+                return await reader.ReadToEndAsync();
+            }
+        }
+
+        /// <summary>
+        /// Replaces the file's content with the text, in UTF-8.
+        /// </summary>
+        public static async Task WriteAllTextAsync(this IFile file, string contents)
+        {
+            using (var stream = await file.OpenAsync(FileAccess.ReadAndWrite))
+            {
+                stream.SetLength(0);
+                using (var writer = new StreamWriter(stream))
+                {
+                    await writer.WriteAsync(contents);
+                }
+            }
+        }
+    }
+}
