@@ -123,6 +123,38 @@ namespace GALNOREL.Tests
             return int.Parse(match.Groups[1].Value);
         }
 
+        /// <summary>
+        /// The lines of the tap area ("[N] tap" and the lines indented below it) that holds the
+        /// text: an option button over its label, the help image.
+        /// </summary>
+        protected static string Area(string screen, string text)
+        {
+            var match = Regex.Match(screen, @"^( *)\[\d+\] tap[^\n]*\n(?:\1    [^\n]*\n)*?\1    [^\n]*" + Regex.Escape(text) + @"[^\n]*\n", RegexOptions.Multiline);
+            Assert.True(match.Success, "No tap area with \"" + text + "\" on the screen:\n" + screen);
+            return match.Value;
+        }
+
+        protected string TapArea(string text) => Do("tap " + Regex.Match(Area(Phone.Screen(), text), @"\[(\d+)\]").Groups[1].Value);
+
+        /// <summary>
+        /// The lines of the list row ("[N] row" and all the lines indented below it) that holds
+        /// the text: a menu item, a store product.
+        /// </summary>
+        protected static string Row(string screen, string text)
+        {
+            var row = Regex.Matches(screen, @"^( *)\[\d+\] row\n(?:\1    [^\n]*\n)*", RegexOptions.Multiline).Select(m => m.Value).FirstOrDefault(r => r.Contains(text));
+            Assert.True(row != null, "No row with \"" + text + "\" on the screen:\n" + screen);
+            return row;
+        }
+
+        protected string TapRow(string text) => Do("tap " + Regex.Match(Row(Phone.Screen(), text), @"\[(\d+)\]").Groups[1].Value);
+
+        /// <summary>
+        /// Taps a store product where a finger lands: on its row-wide button (the one without a
+        /// caption).
+        /// </summary>
+        protected string TapProduct(string name) => Do("tap " + Regex.Match(Row(Phone.Screen(), "label: " + name + "\n"), @"\[(\d+)\] button\n").Groups[1].Value);
+
         protected string WaitFor(string text, int seconds = 20) => Phone.WaitFor(s => s.Contains(text), TimeSpan.FromSeconds(seconds));
 
         /// <summary>
@@ -137,7 +169,10 @@ namespace GALNOREL.Tests
         {
             Tap("toolbar: ic_add");
             Tap("image: none");
-            var screen = Tap("Gallery");
+            Tap("Gallery");
+            // The options come from the service off the main thread: wait for them (or an alert).
+            Phone.WaitFor(s => s.Contains("label: Style") || s.Contains("== alert:"), TimeSpan.FromSeconds(20));
+            var screen = Do("show");
             if (screen.Contains("== alert: Unlock all options"))
                 screen = Do("cancel");
             Assert.Contains("STYLE", screen.ToUpperInvariant());

@@ -57,12 +57,23 @@ namespace GALNOREL.ViewModels
             PurchaseOrConsumeCommand = new DelegateCommand<ProductViewModel>(async product =>
             {
                 await _productsService.PurchaseOrConsumeProductAsync(product);
+                RefreshProductList();
             });
 
             RestorePurchasesCommand = new DelegateCommand(async () =>
             {
                 await _productsService.RestorePurchases(ProductList);
+                RefreshProductList();
             });
+        }
+
+        /// <summary>
+        /// The rows are made again, since the lock of a row is bound to the whole product and does
+        /// not follow its State.
+        /// </summary>
+        private void RefreshProductList()
+        {
+            ProductList = new ObservableCollection<ProductViewModel>(ProductList);
         }
 
         private async void LoadProducts()
