@@ -16,12 +16,8 @@ namespace PCLStorage
     /// </summary>
     public enum CreationCollisionOption
     {
-        /// <summary>Add a number to the name: "name (2).ext".</summary>
-        GenerateUniqueName,
         /// <summary>Replace it with a new, empty one.</summary>
         ReplaceExisting,
-        /// <summary>Throw an IOException.</summary>
-        FailIfExists,
         /// <summary>Open the one that exists.</summary>
         OpenIfExists
     }

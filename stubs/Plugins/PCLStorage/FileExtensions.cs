@@ -1,4 +1,4 @@
-// Stand-in for PCLStorage's text helpers on IFile.
+// Stand-in for PCLStorage's text helper on IFile.
 using System.IO;
 using System.Threading.Tasks;
 
@@ -18,19 +18,5 @@ namespace PCLStorage
             }
         }
 
-        /// <summary>
-        /// Replaces the file's content with the text, in UTF-8.
-        /// </summary>
-        public static async Task WriteAllTextAsync(this IFile file, string contents)
-        {
-            using (var stream = await file.OpenAsync(FileAccess.ReadAndWrite))
-            {
-                stream.SetLength(0);
-                using (var writer = new StreamWriter(stream))
-                {
-                    await writer.WriteAsync(contents);
-                }
-            }
-        }
     }
 }

@@ -17,10 +17,6 @@ namespace PCLStorage
         Task<IFile> GetFileAsync(string name);
         Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option);
         Task<IList<IFile>> GetFilesAsync();
-        /// <summary>Throws DirectoryNotFoundException when the folder is missing.</summary>
-        Task<IFolder> GetFolderAsync(string name);
         Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option);
-        /// <summary>Deletes the folder and all it holds.</summary>
-        Task DeleteAsync();
     }
 }

@@ -49,7 +49,7 @@ namespace PCLStorage
 
         public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
         {
-            var path = GetPathToCreate(desiredName, option);
+            var path = System.IO.Path.Combine(Path, desiredName);
             if (option == CreationCollisionOption.OpenIfExists)
             {
                 File.Open(path, FileMode.OpenOrCreate).Dispose();
@@ -67,65 +67,15 @@ namespace PCLStorage
             return Task.FromResult(files);
         }
 
-        public Task<IFolder> GetFolderAsync(string name)
-        {
-            var path = System.IO.Path.Combine(Path, name);
-            if (!Directory.Exists(path))
-            {
-                throw new DirectoryNotFoundException("Folder not found: " + path);
-            }
-            return Task.FromResult<IFolder>(new LocalFolder(path));
-        }
-
         public Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option)
         {
-            var path = GetPathToCreate(desiredName, option);
+            var path = System.IO.Path.Combine(Path, desiredName);
             if (option == CreationCollisionOption.ReplaceExisting && Directory.Exists(path))
             {
                 Directory.Delete(path, true);
             }
             Directory.CreateDirectory(path);
             return Task.FromResult<IFolder>(new LocalFolder(path));
-        }
-
-        public Task DeleteAsync()
-        {
-            Directory.Delete(Path, true);
-            return Task.CompletedTask;
-        }
-
-        /// <summary>
-        /// The path for a new file or folder, after the collision option: FailIfExists throws
-        /// when the name is taken, GenerateUniqueName numbers it.
-        /// </summary>
-        private string GetPathToCreate(string desiredName, CreationCollisionOption option)
-        {
-            var path = System.IO.Path.Combine(Path, desiredName);
-            if (!Exists(path))
-            {
-                return path;
-            }
-
-            if (option == CreationCollisionOption.FailIfExists)
-            {
-                throw new IOException("It exists already: " + path);
-            }
-
-            if (option == CreationCollisionOption.GenerateUniqueName)
-            {
-                var name = System.IO.Path.GetFileNameWithoutExtension(desiredName);
-                var extension = System.IO.Path.GetExtension(desiredName);
-                for (int number = 2; Exists(path); number++)
-                {
-                    path = System.IO.Path.Combine(Path, name + " (" + number + ")" + extension);
-                }
-            }
-            return path;
-        }
-
-        private static bool Exists(string path)
-        {
-            return File.Exists(path) || Directory.Exists(path);
         }
     }
 }

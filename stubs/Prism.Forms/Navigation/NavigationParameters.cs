@@ -17,27 +17,6 @@ namespace Prism.Navigation
             _entries.Add(new KeyValuePair<string, object>(key, value));
         }
 
-        /// <summary>
-        /// The value of the first entry with the key (null if none); setting replaces that entry
-        /// or adds one.
-        /// </summary>
-        public object this[string key]
-        {
-            get
-            {
-                int index = _entries.FindIndex(e => e.Key == key);
-                return index >= 0 ? _entries[index].Value : null;
-            }
-            set
-            {
-                int index = _entries.FindIndex(e => e.Key == key);
-                if (index >= 0)
-                    _entries[index] = new KeyValuePair<string, object>(key, value);
-                else
-                    Add(key, value);
-            }
-        }
-
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _entries.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -55,24 +55,6 @@ namespace Rg.Plugins.Popup.Services
         }
 
         /// <summary>
-        /// Closes the top popup; throws when none is open.
-        /// </summary>
-        public static Task PopAsync(bool animate = true)
-        {
-            PopupPage page;
-            lock (_lock)
-            {
-                if (_stack.Count == 0)
-                {
-                    throw new InvalidOperationException("No popup is open.");
-                }
-                page = _stack[_stack.Count - 1];
-            }
-
-            return RemovePageAsync(page, animate);
-        }
-
-        /// <summary>
         /// Closes every open popup, top first.
         /// </summary>
         public static Task PopAllAsync(bool animate = true)
