@@ -1,6 +1,7 @@
 using GALNOREL.ConfigurationManager;
 using GALNOREL.Events;
 using GALNOREL.Interfaces;
+using GALNOREL.ModelViewModels;
 using Prism.Events;
 using Xunit;
 
@@ -45,6 +46,12 @@ namespace GALNOREL.Tests
             Do("back");
             Tap("ic_play_arrow");
             Assert.EndsWith(" in the VLC player", Phone.Outputs.Last());
+
+            // Settings given to the service whole are the ones kept.
+            Resolve<ISettingsService>().SettingsViewModel = new SettingsViewModel { UseDefaultVideoPlayer = true };
+            Start();
+            Do("menu");
+            Assert.Contains("switch: on", TapRow("Settings"));
         }
 
         [Fact]

@@ -20,6 +20,9 @@ namespace GALNOREL.Tests
             Assert.Contains("label: New", MakeVideo("Second"));
 
             // Started again, the app reads the videos back from the files; none is new any more.
+            // A shared count and settings cut short by an interrupted write are made anew.
+            File.WriteAllText(Path.Combine(Storage, AppSettings.OptionsServiceFile), "<?xml version=\"1.0\"?>\n<SharedVideosViewModel");
+            File.WriteAllText(Path.Combine(Storage, AppSettings.SettingsServiceFile), "<?xml version=\"1.0\"?>\n<SettingsViewModel");
             Start();
             var screen = WaitFor("label: First");
             Assert.DoesNotContain("label: New", screen);

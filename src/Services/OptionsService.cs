@@ -52,14 +52,23 @@ namespace GALNOREL.Services
                 if (fileExists)
                     using (var stream = (await (await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile)).OpenAsync(FileAccess.Read)))
                     {
-                        var serializationResult = _xmlSerializer.Deserialize(stream);
+                        object serializationResult = null;
+                        try
+                        {
+                            serializationResult = _xmlSerializer.Deserialize(stream);
+                        }
+                        catch (InvalidOperationException) { }
 
-                        // A file that deserializes to anything other than SharedVideosViewModel is
-                        // replaced with a fresh, empty count.
+                        // A file that is not valid XML or deserializes to anything other than
+                        // SharedVideosViewModel is replaced with a fresh, empty count.
                         if (serializationResult is SharedVideosViewModel viewModel)
                             _sharedVideosViewModel = viewModel;
                         else
+                        {
+                            // Closed first: the file can't be replaced while it is open.
+                            stream.Dispose();
                             await CreateSharedVideosViewModel();
+                        }
                     }
                 else
                     await CreateSharedVideosViewModel();

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Xml.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
 using GALNOREL.ModelViewModels;
 using Xamarin.Forms;
@@ -16,6 +17,7 @@ namespace GALNOREL.Services
         private readonly XmlSerializer _xmlSerializer;
         private readonly IFolder _rootFolder;
         private SettingsViewModel _settingsViewModel;
+        private readonly SemaphoreSlim _saving = new SemaphoreSlim(1, 1);
 
         public SettingsService()
         {
@@ -38,6 +40,8 @@ namespace GALNOREL.Services
 
             set
             {
+                _settingsViewModel = value;
+                _settingsViewModel.PropertyChanged += _settingsViewModel_PropertyChanged;
                 SetSettingsViewModelAsync();
             }
         }
@@ -65,12 +69,15 @@ namespace GALNOREL.Services
                             }
                             else
                             {
+                                // Closed first: the file can't be replaced while it is open.
+                                fileStream.Dispose();
                                 awaitTask = CreateSettingsViewModel();
                                 await awaitTask;
                             }
                         }
                         catch (Exception)
                         {
+                            fileStream.Dispose();
                             awaitTask = CreateSettingsViewModel();
                             await awaitTask;
                         }
@@ -113,12 +120,22 @@ namespace GALNOREL.Services
 
         private async Task SetSettingsViewModelAsync()
         {
-            var file = await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.SettingsServiceFile);
-
-            using (System.IO.Stream fileStream = await file.OpenAsync(FileAccess.ReadAndWrite))
+            // Saves are not awaited by their callers: one at a time, so they don't open the file
+            // at once.
+            await _saving.WaitAsync();
+            try
             {
-                fileStream.SetLength(0);
-                _xmlSerializer.Serialize(fileStream, _settingsViewModel);
+                var file = await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.SettingsServiceFile);
+
+                using (System.IO.Stream fileStream = await file.OpenAsync(FileAccess.ReadAndWrite))
+                {
+                    fileStream.SetLength(0);
+                    _xmlSerializer.Serialize(fileStream, _settingsViewModel);
+                }
+            }
+            finally
+            {
+                _saving.Release();
             }
         }
     }
