@@ -1,5 +1,6 @@
 using Plugin.Connectivity;
 using GALNOREL.Exceptions;
+using GALNOREL.Extensions;
 using GALNOREL.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -39,20 +40,12 @@ namespace GALNOREL.Services
             Stream retStream = null;
             var url = protocol + host + ":" + port + relativeUrl;
             var uri = new Uri(url);
-            var content = new StreamContent(stream);
+            // Read once: a post may read or dispose its content, so each try posts its own.
+            var body = stream.ToArray();
             // GetToken returns the token and fills the refresh token through its out parameter;
             // both are sent as content headers.
             string refreshToken = string.Empty;
             var token = _tokenService.GetToken(out refreshToken);
-            content.Headers.Add(ConfigurationManager.AppSettings.TokenHeader, token);
-            content.Headers.Add(ConfigurationManager.AppSettings.SaltHeader, refreshToken);
-            if (extraParameters != null)
-            {
-                foreach (var item in extraParameters)
-                {
-                    content.Headers.Add(item.Key, item.Value);
-                }
-            }            
             HttpResponseMessage response = null;
             bool finish = false;
             int retry = ConfigurationManager.AppSettings.RestServiceRetries;
@@ -62,6 +55,16 @@ namespace GALNOREL.Services
             {
                 try
                 {
+                    var content = new ByteArrayContent(body);
+                    content.Headers.Add(ConfigurationManager.AppSettings.TokenHeader, token);
+                    content.Headers.Add(ConfigurationManager.AppSettings.SaltHeader, refreshToken);
+                    if (extraParameters != null)
+                    {
+                        foreach (var item in extraParameters)
+                        {
+                            content.Headers.Add(item.Key, item.Value);
+                        }
+                    }
                     response = await _client.PostAsync(uri, content, cancellationToken);
                     finish = true;
                 }
