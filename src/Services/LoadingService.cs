@@ -100,9 +100,11 @@ namespace GALNOREL.Services
                 await DisplayCheckInternetConnection();
             }
             catch (OperationCanceledException) { }
-
-            // Close the page
-            await PopupNavigation.RemovePageAsync(_loadingPopupPage);
+            finally
+            {
+                // Close the page, whatever the call threw
+                await PopupNavigation.RemovePageAsync(_loadingPopupPage);
+            }
 
             // Return options from the web service
             return options;
@@ -216,9 +218,11 @@ namespace GALNOREL.Services
                 await DisplayCheckInternetConnection();
             }
             catch (OperationCanceledException) { }
-
-            // Close the page
-            await PopupNavigation.RemovePageAsync(_loadingPopupPage);
+            finally
+            {
+                // Close the page, whatever the call threw
+                await PopupNavigation.RemovePageAsync(_loadingPopupPage);
+            }
 
             // Return videoModelView from the web service
             return videoViewModel;

@@ -65,6 +65,8 @@ namespace GALNOREL.ViewModels
             {
                 CancellationTokenSource.Cancel();
             }
+            // The bar's steps may never reach 99, where the timer stops itself.
+            _timer?.Dispose();
         }
 
         private void InitializeCommands()

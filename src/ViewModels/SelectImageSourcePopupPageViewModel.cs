@@ -97,8 +97,13 @@ namespace GALNOREL.ViewModels
                     {
                         var imageFormat = GetImageFormat(image);
                         // Resized with 400 and 600 as the size arguments; the byte array is kept
-                        // so the image can be re-read later.
-                        ImageByteArray = await DependencyService.Get<IImageResizer>().ResizeImageAsync(image.GetStream().ToArray(), 400, 600, imageFormat);
+                        // so the image can be re-read later. The photo and its stream are released
+                        // once read.
+                        using (image)
+                        using (var stream = image.GetStream())
+                        {
+                            ImageByteArray = await DependencyService.Get<IImageResizer>().ResizeImageAsync(stream.ToArray(), 400, 600, imageFormat);
+                        }
                         // The factory makes a fresh stream on each call, because an image source
                         // may read its stream more than once.
                         ImagePath = ImageSource.FromStream(() => new MemoryStream(ImageByteArray));
@@ -143,7 +148,11 @@ namespace GALNOREL.ViewModels
                     if (image != null)
                     {
                         var imageFormat = GetImageFormat(image);
-                        ImageByteArray = await DependencyService.Get<IImageResizer>().ResizeImageAsync(image.GetStream().ToArray(), 400, 600, imageFormat);
+                        using (image)
+                        using (var stream = image.GetStream())
+                        {
+                            ImageByteArray = await DependencyService.Get<IImageResizer>().ResizeImageAsync(stream.ToArray(), 400, 600, imageFormat);
+                        }
                         ImagePath = ImageSource.FromStream(() => new MemoryStream(ImageByteArray));
                         _eventAggregator.GetEvent<ImagePathSelectedEvent>().Publish();
                     }

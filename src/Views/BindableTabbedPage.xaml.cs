@@ -64,6 +64,10 @@ namespace GALNOREL.Views
             {
                 itemsSource.CollectionChanged += (sender, args) =>
                 {
+                    // A cleared collection sends Reset with no item lists.
+                    if (args.Action == NotifyCollectionChangedAction.Reset)
+                        tabbedPage.Children.Clear();
+
                     if (args.NewItems != null)
                     {
                         foreach (var item in args.NewItems)

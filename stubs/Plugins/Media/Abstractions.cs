@@ -7,7 +7,7 @@ namespace Plugin.Media.Abstractions
     /// <summary>
     /// A photo that the camera took or the gallery gave.
     /// </summary>
-    public class MediaFile
+    public class MediaFile : System.IDisposable
     {
         public MediaFile(string path)
         {
@@ -22,6 +22,13 @@ namespace Plugin.Media.Abstractions
         public Stream GetStream()
         {
             return File.OpenRead(Path);
+        }
+
+        /// <summary>
+        /// The stand-in holds nothing open (each stream is the caller's to close).
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
