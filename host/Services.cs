@@ -102,7 +102,7 @@ namespace GALNOREL.Host
             _phone = phone;
         }
 
-        public bool IsVCLInstalled() => false;
+        public bool IsVLCInstalled() => false;
 
         public string SaveExternalVideo(byte[] videoBuffer) => Write("Movies", videoBuffer);
 

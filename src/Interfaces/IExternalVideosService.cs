@@ -2,7 +2,7 @@ namespace GALNOREL.Interfaces
 {
     public interface IExternalVideosService
     {
-        bool IsVCLInstalled();
+        bool IsVLCInstalled();
         /// <summary>
         /// Saving returns a path string. Playing takes a path, while sharing takes raw bytes.
         /// </summary>

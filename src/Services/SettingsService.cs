@@ -109,7 +109,7 @@ namespace GALNOREL.Services
 
             if (Device.RuntimePlatform == Device.Android)
             {
-                useDefaultVideoPlayer = !DependencyService.Get<IExternalVideosService>().IsVCLInstalled();
+                useDefaultVideoPlayer = !DependencyService.Get<IExternalVideosService>().IsVLCInstalled();
             }
 
             _settingsViewModel = new SettingsViewModel() { UseDefaultVideoPlayer = useDefaultVideoPlayer };
