@@ -10,7 +10,7 @@ namespace GALNOREL.Interfaces
         RewardedVideoViewModel RewardedVideoViewModel { get; set; }
         bool RewardedVideoToken { get; set; }
 
-        void ShowAdd();
+        void ShowAd();
         void ShowRewarded();
     }
 }

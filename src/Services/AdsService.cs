@@ -47,7 +47,7 @@ namespace GALNOREL.Services
         /// <summary>
         /// Shows the interstitial ad, unless the user bought the removal of ads.
         /// </summary>
-        public void ShowAdd()
+        public void ShowAd()
         {
             if (!_productsService.IsAdsRemoved)
             {

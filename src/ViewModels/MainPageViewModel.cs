@@ -156,7 +156,7 @@ namespace GALNOREL.ViewModels
       // SharingPage and pass the video under the Share key, which OnNavigatedTo also reads.
       if(Device.RuntimePlatform == Device.Android)
       {
-        _adsService.ShowAdd();
+        _adsService.ShowAd();
 
         string body = string.Format(AppResources.ShareVideoBody, video.Title);
         bool ok = await _pageDialogService.DisplayAlertAsync(

@@ -152,7 +152,7 @@ namespace GALNOREL.ViewModels
 			{
 				// On iOS the ad is shown when the page is built. On Android it is shown on image
 				// choice and on video creation instead.
-				_adsService.ShowAdd();
+				_adsService.ShowAd();
 			}
 		}
 		#endregion
@@ -319,7 +319,7 @@ namespace GALNOREL.ViewModels
 			/* Ads */
 			if (Device.RuntimePlatform == Device.Android)
 			{
-				_adsService.ShowAdd();
+				_adsService.ShowAd();
 			}
 
 			/* Create parameters data */
@@ -422,7 +422,7 @@ namespace GALNOREL.ViewModels
 					/* Ads */
 					if (Device.RuntimePlatform == Device.Android)
 					{
-						_adsService.ShowAdd();
+						_adsService.ShowAd();
 
 					}
 

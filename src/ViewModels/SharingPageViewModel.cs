@@ -46,7 +46,7 @@ namespace GALNOREL.ViewModels
             _adsService = adsService;
             InitializeCommands();
             // The ad is shown once, when the page is constructed, not on each navigation to it.
-            _adsService.ShowAdd();
+            _adsService.ShowAd();
         }
 
         public void OnNavigatedFrom(NavigationParameters parameters)
