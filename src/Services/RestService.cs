@@ -35,17 +35,16 @@ namespace GALNOREL.Services
             }
         }
         
-        public async Task<Stream> JSonPostCall(string protocol, string host, int port, string relativeUrl, Stream stream, CancellationToken cancellationToken, Dictionary<string, string> extraParameters = null, Boolean showMessages = true)
+        public async Task<Stream> JSonPostCall(string protocol, string host, int port, string relativeUrl, Stream stream, CancellationToken cancellationToken, Dictionary<string, string> extraParameters = null, bool showMessages = true)
         {
             Stream retStream = null;
             var url = protocol + host + ":" + port + relativeUrl;
             var uri = new Uri(url);
             // Read once: a post may read or dispose its content, so each try posts its own.
             var body = stream.ToArray();
-            // GetToken returns the token and fills the refresh token through its out parameter;
-            // both are sent as content headers.
-            string refreshToken = string.Empty;
-            var token = _tokenService.GetToken(out refreshToken);
+            // GetToken returns the token and fills the salt through its out parameter; both are
+            // sent as content headers.
+            var token = _tokenService.GetToken(out string salt);
             HttpResponseMessage response = null;
             bool finish = false;
             int retry = ConfigurationManager.AppSettings.RestServiceRetries;
@@ -57,7 +56,7 @@ namespace GALNOREL.Services
                 {
                     var content = new ByteArrayContent(body);
                     content.Headers.Add(ConfigurationManager.AppSettings.TokenHeader, token);
-                    content.Headers.Add(ConfigurationManager.AppSettings.SaltHeader, refreshToken);
+                    content.Headers.Add(ConfigurationManager.AppSettings.SaltHeader, salt);
                     if (extraParameters != null)
                     {
                         foreach (var item in extraParameters)

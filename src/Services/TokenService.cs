@@ -18,9 +18,6 @@ namespace GALNOREL.Services
         /// </summary>
         public string GetToken(out string resSalt)
         {
-            var token = string.Empty;
-            resSalt = string.Empty;
-
             var timeStamp = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
             var cypheringKey = DateTime.UtcNow.ToString("yyyyMMdd");
             var deviceToken = CrossDeviceInfo.Current.Id;
