@@ -37,7 +37,7 @@ namespace GALNOREL.Services
 
         public LoadingService(IRestService restService, IVideosService videosService, IPageDialogService pageDialogService)
         {
-            // Inyections
+            // Injections
             _restService = restService;
             _videosService = videosService;
             _pageDialogService = pageDialogService;
@@ -143,7 +143,7 @@ namespace GALNOREL.Services
                 {
                     if (streamCreateVideo != null)
                     {
-                        String id;
+                        string id;
                         using (StreamReader reader = new StreamReader(streamCreateVideo))
                         {
                             // The whole creation response body is used as the video id, with no
@@ -189,9 +189,7 @@ namespace GALNOREL.Services
                                             // ToArray comes from this project's extensions; the
                                             // original image bytes are passed with the video for
                                             // storage.
-                                            byte[] vstream = streamGetVideo.ToArray();
-                                            byte[] ivstream = imageByteArray;
-                                            videoViewModel = await _videosService.CreateVideoAsync(programName, vstream, ivstream);
+                                            videoViewModel = await _videosService.CreateVideoAsync(programName, streamGetVideo.ToArray(), imageByteArray);
                                         }
                                         else
                                         {
@@ -202,8 +200,6 @@ namespace GALNOREL.Services
                                 }
                             }
                         }
-
-                        id = null;
                     }
                 }
             }
@@ -230,14 +226,12 @@ namespace GALNOREL.Services
 
         private async Task DisplayCheckInternetConnection()
         {
-            string body = AppResources.InternetConnectionBody;
-            await _pageDialogService.DisplayAlertAsync(AppResources.InternetConnectionTitle, body, AppResources.OK);
+            await _pageDialogService.DisplayAlertAsync(AppResources.InternetConnectionTitle, AppResources.InternetConnectionBody, AppResources.OK);
         }
 
         private async Task DisplayHostNotReachable()
         {
-            string body = AppResources.HostNotReachableBody;
-            await _pageDialogService.DisplayAlertAsync(AppResources.HostNotReachableTitle, body, AppResources.OK);
+            await _pageDialogService.DisplayAlertAsync(AppResources.HostNotReachableTitle, AppResources.HostNotReachableBody, AppResources.OK);
         }
 
         /// <summary>
