@@ -20,7 +20,7 @@ namespace GALNOREL.Services
                 // Loads only on first access; later reads return the cached instance without
                 // touching the file.
                 if (_sharedVideosViewModel == null)
-                    GetSharedVideosViewModelAsync();
+                    GetSharedVideosViewModel();
 
                 return _sharedVideosViewModel;
             }
@@ -43,14 +43,14 @@ namespace GALNOREL.Services
             await SetSharedVideosViewModelAsync();
         }
 
-        private void GetSharedVideosViewModelAsync()
+        private void GetSharedVideosViewModel()
         {
             var runner = Task.Run(async () =>
             {
                 var fileExists = (await _rootFolder.CheckExistsAsync(ConfigurationManager.AppSettings.OptionsServiceFile)) == ExistenceCheckResult.FileExists;
 
                 if (fileExists)
-                    using (var stream = (await (await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile)).OpenAsync(FileAccess.Read)))
+                    using (var stream = await (await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile)).OpenAsync(FileAccess.Read))
                     {
                         object serializationResult = null;
                         try
@@ -85,13 +85,13 @@ namespace GALNOREL.Services
             _sharedVideosViewModel = new SharedVideosViewModel();
             // ReplaceExisting overwrites whatever file is there, so the save below writes a file
             // that holds only the new count.
-            _ = await _rootFolder.CreateFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile, CreationCollisionOption.ReplaceExisting);
+            await _rootFolder.CreateFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile, CreationCollisionOption.ReplaceExisting);
             await SetSharedVideosViewModelAsync();
         }
 
         private async Task SetSharedVideosViewModelAsync()
         {
-            using (var stream = (await (await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile)).OpenAsync(FileAccess.ReadAndWrite)))
+            using (var stream = await (await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.OptionsServiceFile)).OpenAsync(FileAccess.ReadAndWrite))
                 _xmlSerializer.Serialize(stream, _sharedVideosViewModel);
         }
     }

@@ -32,7 +32,7 @@ namespace GALNOREL.Services
             {
                 if (_settingsViewModel == null)
                 {
-                    GetSettingsViewModelAsync();
+                    GetSettingsViewModel();
                 }
 
                 return _settingsViewModel;
@@ -46,16 +46,13 @@ namespace GALNOREL.Services
             }
         }
 
-        private void GetSettingsViewModelAsync()
+        private void GetSettingsViewModel()
         {
             var getSettingsViewModelTask = Task.Run(async () =>
             {
-                Task awaitTask = null;
-
                 if (await _rootFolder.CheckExistsAsync(ConfigurationManager.AppSettings.SettingsServiceFile) == ExistenceCheckResult.FileExists)
                 {
                     var file = await _rootFolder.GetFileAsync(ConfigurationManager.AppSettings.SettingsServiceFile);
-                    var fileContent = await file.ReadAllTextAsync();
 
                     using (System.IO.Stream fileStream = await file.OpenAsync(FileAccess.Read))
                     {
@@ -63,30 +60,27 @@ namespace GALNOREL.Services
                         {
                             var viewModelObject = _xmlSerializer.Deserialize(fileStream);
 
-                            if (viewModelObject as SettingsViewModel != null)
+                            if (viewModelObject is SettingsViewModel settingsViewModel)
                             {
-                                _settingsViewModel = viewModelObject as SettingsViewModel;
+                                _settingsViewModel = settingsViewModel;
                             }
                             else
                             {
                                 // Closed first: the file can't be replaced while it is open.
                                 fileStream.Dispose();
-                                awaitTask = CreateSettingsViewModel();
-                                await awaitTask;
+                                await CreateSettingsViewModel();
                             }
                         }
                         catch (Exception)
                         {
                             fileStream.Dispose();
-                            awaitTask = CreateSettingsViewModel();
-                            await awaitTask;
+                            await CreateSettingsViewModel();
                         }
                     }
                 }
                 else
                 {
-                    awaitTask = CreateSettingsViewModel();
-                    await awaitTask;
+                    await CreateSettingsViewModel();
                 }
 
                 if (_settingsViewModel != null)
