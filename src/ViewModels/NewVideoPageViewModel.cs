@@ -301,8 +301,7 @@ namespace GALNOREL.ViewModels
 			// throw.
 			if (Options != null && RewardedVideoViewModel.RewardedVideoStatus == ERewardedVideoStatus.Loaded && (force || Options.ToList().Exists(o => ((OptionControl)o).OptionButtons.Exists(b => b.IsLockVisible))))
 			{
-				var title = AppResources.RewardVideoTitle;
-				var result = await _pageDialogService.DisplayAlertAsync(title, AppResources.RewardVideoDescription, AppResources.OK, AppResources.Cancel);
+				var result = await _pageDialogService.DisplayAlertAsync(AppResources.RewardVideoTitle, AppResources.RewardVideoDescription, AppResources.OK, AppResources.Cancel);
 				if (result)
 				{
 					_adsService.ShowRewarded();

@@ -194,8 +194,7 @@ namespace GALNOREL.ViewModels
         
         private async Task DisplayGeneralError()
         {
-            var errorBody = AppResources.GeneralErrorBody;
-            await _pageDialogService.DisplayAlertAsync(AppResources.GeneralErrorTitle, errorBody, AppResources.OK);                
+            await _pageDialogService.DisplayAlertAsync(AppResources.GeneralErrorTitle, AppResources.GeneralErrorBody, AppResources.OK);
         }
     }
 }
